@@ -1,3 +1,4 @@
+using DRAVARIXPluginIF;
 using MimeKit;
 using Newtonsoft.Json.Linq;
 using PluginForSMTP.COTSMTPSender;
@@ -18,6 +19,95 @@ using System.Xml.XPath;
 
 namespace PluginForSMTP
 {
+
+    /// <summary>
+    /// COTSMTPPlugin Class: the plug-in's entry, which the host application creates and calls.
+    /// </summary>
+    public class COTSMTPPlugin : IDRAVARIXPlugin
+    {
+        private bool m_EnalbeStlCertification = true;
+        private bool m_NeedRetry = true;
+        private int m_MaxMailAddressHistory = 20;
+        private int m_MaxSubjectHistory = 20;
+
+        // One trace log for the plug-in's lifetime. It stays out of the job folder, because
+        // ExportJobs and ImportJobs take every file there.
+        private readonly CeiInfoLog m_TraceLog = new CeiInfoLog(Path.Combine(Path.GetTempPath(), "PluginForSMTP.log"));
+
+        public string Name { get { return Properties.Resources.PLUGIN_Name; } }
+
+        public string Title { get { return Properties.Resources.PLUGIN_Title; } }
+
+        public string Description { get { return Properties.Resources.PLUGIN_Description; } }
+
+        /// <summary>
+        /// Keeps the host's settings for the send control and the dialog. AppItem.version has no
+        /// reader in the plug-in.
+        /// </summary>
+        public void SetAppItem(int item, object value)
+        {
+            switch ((AppItem)item)
+            {
+                case AppItem.SslCertification: m_EnalbeStlCertification = Convert.ToBoolean(value); break;
+                case AppItem.MaxAddressHistoryCount: m_MaxMailAddressHistory = Convert.ToInt32(value); break;
+                case AppItem.MaxTitleHistoryCount: m_MaxSubjectHistory = Convert.ToInt32(value); break;
+                case AppItem.NeedRetry: m_NeedRetry = Convert.ToBoolean(value); break;
+            }
+        }
+
+        public void CreateJob(Guid jobId)
+        {
+            JobRW.CreateNewJobFile(jobId.ToString("B"));
+        }
+
+        public void DeleteJob(Guid jobId)
+        {
+            JobRW.DeleteJobFile(jobId.ToString("B"));
+        }
+
+        public bool EditJob(Guid jobId)
+        {
+            using (SendMailSettingsForm frmSetting = new SendMailSettingsForm())
+            {
+                frmSetting.ShowDialogMode = (int)DialogMode.SETTINGS;
+                frmSetting.JobId = jobId;
+                frmSetting.EnalbeStlCertification = m_EnalbeStlCertification;
+                frmSetting.MaxMailAddressHistory = m_MaxMailAddressHistory;
+                frmSetting.MaxSubjectHistory = m_MaxSubjectHistory;
+                frmSetting.TraceLog = m_TraceLog;
+
+                return DialogResult.OK == frmSetting.ShowDialog();
+            }
+        }
+
+        public string GetJobSummary(Guid jobId)
+        {
+            return SendMailSettingsSummary.CreateSettingSummary(jobId);
+        }
+
+        public void RunJob(Guid jobId, string fileList, bool deleteFiles, IntPtr hWindow)
+        {
+            COTSMTPPluginSendCtrl sendCtrl = new COTSMTPPluginSendCtrl();
+            sendCtrl.JobId = jobId;
+            sendCtrl.EnalbeStlCertification = m_EnalbeStlCertification;
+            sendCtrl.NeedRetry = m_NeedRetry;
+            sendCtrl.MaxMailAddressHistory = m_MaxMailAddressHistory;
+            sendCtrl.MaxSubjectHistory = m_MaxSubjectHistory;
+            sendCtrl.TraceLog = m_TraceLog;
+
+            sendCtrl.Execute(fileList, deleteFiles, hWindow);
+        }
+
+        public void ExportJobs(string targetFolder)
+        {
+            JobRW.ExportJobs(targetFolder);
+        }
+
+        public void ImportJobs(string sourceFolder)
+        {
+            JobRW.ImportJobs(sourceFolder);
+        }
+    }
 
     /// <summary>
     /// COTSMTPPluginSendCtrl Class
@@ -260,7 +350,7 @@ namespace PluginForSMTP
             {
                 // Parsing the name of the enum value gives back the same value,
                 // DialogMode.JOB_OPTION.
-                frmSetting.ShowDialogMode = (DialogMode)Enum.Parse(typeof(DialogMode), DialogMode.JOB_OPTION.ToString());
+                frmSetting.ShowDialogMode = (int)(DialogMode)Enum.Parse(typeof(DialogMode), DialogMode.JOB_OPTION.ToString());
                 frmSetting.JobId = JobId;
                 frmSetting.EnalbeStlCertification = EnalbeStlCertification;
                 frmSetting.MaxMailAddressHistory = MaxMailAddressHistory;

@@ -85,7 +85,7 @@ namespace PluginForSMTP.COTSMTPSender
 
 				foreach (String filePath in FileList)
 				{
-					var attachment = new MimePart(DRAVARIXSendMailUtility.GetMIMEType(Path.GetExtension(filePath)), Path.GetExtension(filePath))
+					var attachment = new MimePart(DRAVARIXSendMailUtility.GetMIMEType(Path.GetExtension(filePath)))
 					{
 						Content = new MimeContent(File.OpenRead(filePath), ContentEncoding.Default),
 						ContentDisposition = new ContentDisposition(),

@@ -150,7 +150,7 @@ namespace PluginForSMTP.COTSMTPSender
             item = (Newtonsoft.Json.Linq.JValue)jObj["from_pw"];
             if ((item != null) && (item.Value != null))
             {
-                String passwordStr = DRAVARIXCrypt.DecryptString(item.Value.ToString(), "<ENCRYPTION_KEY>");
+                String passwordStr = DRAVARIXCrypt.DecryptString(item.Value.ToString(), SendMailSettingsForm.CryptoKeyMain);
 
                 settingObj.SMTPPassword = passwordStr;
             }

@@ -4,7 +4,6 @@ using System.Reflection;
 using System.IO;
 using System.Threading;
 
-using PluginForSMTP.Common;
 namespace PluginForSMTP.Job
 {
     /// <summary>

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json.Linq;
 
-using PluginForSMTP.Common;
-
 namespace PluginForSMTP.Job
 {
     /// <summary>
@@ -52,7 +50,7 @@ namespace PluginForSMTP.Job
             jobObj.Add("port", new JValue(587));
             jobObj.Add("connection_method", new JValue(0));
             jobObj.Add("user", new JValue(""));
-            jobObj.Add("from_pw", new JValue(""));
+            jobObj.Add("from_pw", JValue.CreateNull());
             jobObj.Add("confirm_msg_before_sending", new JValue(false));
             jobObj.Add("confirm_files_size", new JValue(false));
             jobObj.Add("record_sent_mail", new JValue(false));

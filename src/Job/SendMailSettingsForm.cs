@@ -20,7 +20,7 @@ namespace PluginForSMTP.Job
     /// </summary>
     public class SendMailSettingsForm : Form
     {
-        private const string CryptoKeyMain = "YOUR_CRYPTO_KEY";
+        internal const string CryptoKeyMain = "YOUR_CRYPTO_KEY";
 
         /// <summary>
         /// Mode 1 is the trigger mode: Send saves the job and closes, and the attachment list is
@@ -37,7 +37,7 @@ namespace PluginForSMTP.Job
         /// </summary>
         public List<string> AttachedFilePathList { get; set; }
 
-        public TorvidexInfoLog TraceLog { get; set; } = null;   
+        public CeiInfoLog TraceLog { get; set; } = null;   
 
         public Guid JobId { get; set; } = Guid.Empty;
         public bool EnalbeStlCertification { get; set; } = true;

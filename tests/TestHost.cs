@@ -91,6 +91,20 @@ static class TestHost
 
     public static void Click(Form form, string name) => Control<Button>(form, name).PerformClick();
 
+    /// <summary>A UiDriver step's work: types the texts into the form's controls, once it is open.</summary>
+    public static bool Fill(Form form, params (string name, string text)[] values)
+    {
+        if (form == null)
+        {
+            return false;
+        }
+        foreach ((string name, string text) in values)
+        {
+            Control<Control>(form, name).Text = text;
+        }
+        return true;
+    }
+
     /// <summary>A UiDriver step: answers the message box that is open, and hands on its text.</summary>
     public static Func<bool> Answer(DialogResult answer, List<string> texts)
     {
@@ -165,6 +179,7 @@ sealed class UiDriver : IDisposable
     int next;
 
     public bool Done => next == steps.Length;
+    public override string ToString() => $"stopped before step {next} of {steps.Length}";
 
     public UiDriver(params Func<bool>[] steps)
     {

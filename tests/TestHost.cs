@@ -168,8 +168,8 @@ sealed class LocalSmtpServer : IDisposable
 /// <summary>
 /// Plays the user in the plug-in's modal dialogs: a Windows Forms timer, started before the
 /// dialog opens, tries the next step on each tick until it returns true. A step may open a
-/// nested dialog; the steps after it then run inside that dialog. After the time limit every
-/// open form is closed, so that a test fails instead of hanging.
+/// nested dialog; the steps after it then run inside that dialog. Past the time limit every
+/// open form, message boxes too, is closed on each tick, so that a test fails instead of hanging.
 /// </summary>
 sealed class UiDriver : IDisposable
 {
@@ -192,9 +192,9 @@ sealed class UiDriver : IDisposable
     {
         if (DateTime.Now > deadline)
         {
-            timer.Stop();
             foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
             {
+                form.DialogResult = DialogResult.Cancel;
                 form.Close();
             }
             return;

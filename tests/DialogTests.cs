@@ -133,7 +133,7 @@ public class DialogTests
         using (LocalSmtpServer server = new LocalSmtpServer())
         {
             IDRAVARIXPlugin plugin = TestHost.Plugin();
-            Guid id = TestHost.NewJob(plugin, new { server = "127.0.0.1", port = server.Port, connection_method = (int)MailProtocol.None, user = "user@example.com", @from = "user@example.com", to = "a@example.com", subject = "Scan", confirm_msg_before_sending = true });
+            Guid id = TestHost.PlainJob(plugin, server.Port, new { confirm_msg_before_sending = true });
             string[] listed = null;
 
             using (UiDriver user = new UiDriver(
@@ -158,7 +158,7 @@ public class DialogTests
     public void History_ListsEarlierAddressesAndSubjects_UpToTheHostsMaximum_AndClears()
     {
         IDRAVARIXPlugin plugin = TestHost.Plugin(maxAddressHistory: 2);
-        Guid id = TestHost.NewJob(plugin, new { server = "127.0.0.1", port = 25, connection_method = (int)MailProtocol.None, user = "user@example.com" });
+        Guid id = TestHost.PlainJob(plugin, 25);
         Func<ToolStripItemCollection, string[]> texts = menu => menu.Cast<ToolStripItem>().Select(item => item is ToolStripSeparator ? "-" : item.Text).ToArray();
         string[] toMenu = null, subjectMenu = null;
         string fields = null;

@@ -16,12 +16,7 @@ public class RunJobTests
 {
     static Guid LoginJob(IDRAVARIXPlugin plugin, LocalSmtpServer server, MailProtocol method, string password = "secret")
     {
-        return TestHost.NewJob(plugin, new { server = "127.0.0.1", port = server.Port, connection_method = (int)method, user = "user@example.com", @from = "user@example.com", from_pw = TestHost.Encrypt(password), to = "a@example.com", subject = "Scan" });
-    }
-
-    static Guid PlainJob(IDRAVARIXPlugin plugin, LocalSmtpServer server, object more)
-    {
-        return TestHost.NewJob(plugin, new { server = "127.0.0.1", port = server.Port, connection_method = (int)MailProtocol.None, user = "user@example.com", @from = "user@example.com", to = "a@example.com", subject = "Scan" }, more);
+        return TestHost.PlainJob(plugin, server.Port, new { connection_method = (int)method, from_pw = TestHost.Encrypt(password) });
     }
 
     [Fact]
@@ -31,7 +26,7 @@ public class RunJobTests
         {
             IDRAVARIXPlugin plugin = TestHost.Plugin();
             // A new job given only its server, account and addresses.
-            Guid id = TestHost.NewJob(plugin, new { server = "127.0.0.1", port = server.Port, connection_method = (int)MailProtocol.None, user = "user@example.com", @from = "user@example.com", to = "a@example.com,b@example.com", cc = "c@example.com", subject = "Scan <YYYY>-<MM>-<DD> <hh>:<mm>", priority = (int)MessagePriority.Urgent });
+            Guid id = TestHost.PlainJob(plugin, server.Port, new { to = "a@example.com,b@example.com", cc = "c@example.com", subject = "Scan <YYYY>-<MM>-<DD> <hh>:<mm>", priority = (int)MessagePriority.Urgent });
             string list = TestHost.ListFile(("page.pdf", 100), ("photo.png", 100));
             string[] files = File.ReadAllLines(list);
             DateTime before = DateTime.Now;
@@ -113,7 +108,7 @@ public class RunJobTests
         using (LocalSmtpServer server = new LocalSmtpServer())
         {
             IDRAVARIXPlugin plugin = TestHost.Plugin();
-            Guid id = PlainJob(plugin, server, new { confirm_files_size = true, attachment_size_limit = 1 });
+            Guid id = TestHost.PlainJob(plugin, server.Port, new { confirm_files_size = true, attachment_size_limit = 1 });
             string list = TestHost.ListFile(("big.pdf", 1025 * 1024));
             List<string> shown = new List<string>();
 
@@ -146,7 +141,7 @@ public class RunJobTests
             IDRAVARIXPlugin plugin = TestHost.Plugin();
             string folder = Path.Combine(TestHost.Root, "sent" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
-            Guid id = PlainJob(plugin, server, new { subject = "Scan/1", record_sent_mail = true, save_path_sent_mail = folder });
+            Guid id = TestHost.PlainJob(plugin, server.Port, new { subject = "Scan/1", record_sent_mail = true, save_path_sent_mail = folder });
 
             plugin.RunJob(id, TestHost.ListFile(("a.pdf", 1)), true, IntPtr.Zero);
 

@@ -11,6 +11,7 @@ using DRAVARIXPluginIF;
 using MimeKit;
 using Newtonsoft.Json.Linq;
 using PluginForSMTP;
+using PluginForSMTP.COTSMTPSender;
 using PluginForSMTP.Job;
 using Xunit;
 
@@ -66,6 +67,13 @@ static class TestHost
         }
         JobRW.UpdateJob(id.ToString("B"), job);
         return id;
+    }
+
+    /// <summary>A new job that sends to a@example.com through the local server without login; more keys may follow.</summary>
+    public static Guid PlainJob(IDRAVARIXPlugin plugin, int port, params object[] more)
+    {
+        object plain = new { server = "127.0.0.1", port, connection_method = (int)MailProtocol.None, user = "user@example.com", @from = "user@example.com", to = "a@example.com", subject = "Scan" };
+        return NewJob(plugin, new[] { plain }.Concat(more).ToArray());
     }
 
     public static JObject Job(Guid id) => JobRW.ReadJob(id.ToString("B"));

@@ -227,13 +227,16 @@ namespace PluginForSMTP
 
 
                 //execute finished
-                foreach (string path in FilePathList)
+                if (bfiledelete)
                 {
-                    RemoveFile(path);
+                    foreach (string path in FilePathList)
+                    {
+                        RemoveFile(path);
+                    }
+                    // The list file is deleted last, after the files it names. If a deletion fails
+                    // partway, the list is still there to show which files were meant for the job.
+                    RemoveFile(filelist);
                 }
-                // The list file is deleted last, after the files it names. If a deletion fails
-                // partway, the list is still there to show which files were meant for the job.
-                RemoveFile(filelist);
             }
             catch (Exception ex)
             {

@@ -20,7 +20,7 @@ public class RunJobTests
     }
 
     [Fact]
-    public void RunJob_MailsEveryListedFileThenDeletesThem()
+    public void RunJob_MailsEveryListedFile_ThenDeletesThemOnlyWhenAsked()
     {
         using (LocalSmtpServer server = new LocalSmtpServer())
         {
@@ -41,6 +41,13 @@ public class RunJobTests
             Assert.Equal(new[] { "page.pdf application/pdf", "photo.png image/png" }, mail.Attachments.OfType<MimePart>().Select(a => a.FileName + " " + a.ContentType.MimeType));
             Assert.False(File.Exists(list));
             Assert.DoesNotContain(files, File.Exists);
+
+            // With deleteFiles false the host keeps its files and the list.
+            string kept = TestHost.ListFile(("kept.pdf", 100));
+            plugin.RunJob(id, kept, false, IntPtr.Zero);
+            Assert.Equal(2, server.Messages.Count);
+            Assert.True(File.Exists(kept));
+            Assert.All(File.ReadAllLines(kept), f => Assert.True(File.Exists(f)));
         }
     }
 

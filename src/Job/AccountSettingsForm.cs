@@ -101,12 +101,13 @@ namespace PluginForSMTP.Job
                     }
                 }
 
+                // The port text is known to be non-empty. A value too large for int throws here,
+                // before anything is stored, and the catch below keeps the dialog open.
+                int port = int.Parse( textBox_port.Text );
                 SMTPServerInfo.SMPThost = textBox_Server.Text;
                 SMTPServerInfo.SMTPAccount = textBox_From.Text;
                 SMTPServerInfo.SMTPPassword = textBox_FromPW.Text;
-                // The port text is known to be non-empty. A value too large for int throws here,
-                // and the catch below keeps the dialog open.
-                SMTPServerInfo.SMTPPort = int.Parse( textBox_port.Text );
+                SMTPServerInfo.SMTPPort = port;
                 // SelectedItem is never null, since the list is DropDownList and an index was set
                 // in the constructor.
                 SMTPServerInfo.SSLConnectionType = ( (ProtcolCombBoxItem)comboBox_Protocol.SelectedItem ).ID;

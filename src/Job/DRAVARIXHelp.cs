@@ -67,10 +67,12 @@ namespace PluginForSMTP.Job
             // UseShellExecute is needed so the .html file opens in the default browser; without it
             // Start would try to run the page as an executable and throw. A missing help file
             // surfaces as an exception from Start.
-            Process p = new Process();
-            p.StartInfo.FileName = strExe;
-            p.StartInfo.UseShellExecute = true;
-            p.Start();
+            using (Process p = new Process())
+            {
+                p.StartInfo.FileName = strExe;
+                p.StartInfo.UseShellExecute = true;
+                p.Start();
+            }
          }
         /// <summary>
         /// Always returns a file name; unknown or out-of-range ids map to index.html.

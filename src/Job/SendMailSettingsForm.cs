@@ -81,6 +81,10 @@ namespace PluginForSMTP.Job
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                AccountInfoObj.Dispose();
+            }
             base.Dispose(disposing);
         }
         
@@ -387,6 +391,7 @@ namespace PluginForSMTP.Job
                     if (!imageList_FileIcon.Images.ContainsKey(fileInfo.Extension)){
                         icon = Icon.ExtractAssociatedIcon(fileInfo.FullName);
                         imageList_FileIcon.Images.Add(fileInfo.Extension,icon);
+                        icon.Dispose();
                     }                                        
                     item.ImageKey = fileInfo.Extension;                    
                     item.Tag = file;

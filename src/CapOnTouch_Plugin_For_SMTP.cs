@@ -25,7 +25,7 @@ namespace PluginForSMTP
     /// </summary>
     public class COTSMTPPlugin : IDRAVARIXPlugin
     {
-        private bool m_EnalbeStlCertification = true;
+        private bool m_EnableSslCertification = true;
         private bool m_NeedRetry = true;
         private int m_MaxMailAddressHistory = 20;
         private int m_MaxSubjectHistory = 20;
@@ -48,7 +48,7 @@ namespace PluginForSMTP
         {
             switch ((AppItem)item)
             {
-                case AppItem.SslCertification: m_EnalbeStlCertification = Convert.ToBoolean(value); break;
+                case AppItem.SslCertification: m_EnableSslCertification = Convert.ToBoolean(value); break;
                 case AppItem.MaxAddressHistoryCount: m_MaxMailAddressHistory = Convert.ToInt32(value); break;
                 case AppItem.MaxTitleHistoryCount: m_MaxSubjectHistory = Convert.ToInt32(value); break;
                 case AppItem.NeedRetry: m_NeedRetry = Convert.ToBoolean(value); break;
@@ -71,7 +71,7 @@ namespace PluginForSMTP
             {
                 frmSetting.ShowDialogMode = (int)DialogMode.SETTINGS;
                 frmSetting.JobId = jobId;
-                frmSetting.EnalbeStlCertification = m_EnalbeStlCertification;
+                frmSetting.EnableSslCertification = m_EnableSslCertification;
                 frmSetting.MaxMailAddressHistory = m_MaxMailAddressHistory;
                 frmSetting.MaxSubjectHistory = m_MaxSubjectHistory;
                 frmSetting.TraceLog = m_TraceLog;
@@ -89,7 +89,7 @@ namespace PluginForSMTP
         {
             COTSMTPPluginSendCtrl sendCtrl = new COTSMTPPluginSendCtrl();
             sendCtrl.JobId = jobId;
-            sendCtrl.EnalbeStlCertification = m_EnalbeStlCertification;
+            sendCtrl.EnableSslCertification = m_EnableSslCertification;
             sendCtrl.NeedRetry = m_NeedRetry;
             sendCtrl.MaxMailAddressHistory = m_MaxMailAddressHistory;
             sendCtrl.MaxSubjectHistory = m_MaxSubjectHistory;
@@ -127,7 +127,7 @@ namespace PluginForSMTP
         /// <summary>
         /// Get or set SSL enabling flag
         /// </summary>
-        public bool EnalbeStlCertification { get; set; } = true;
+        public bool EnableSslCertification { get; set; } = true;
 
         /// <summary>
         /// Get or set a flag whether retry is needed after an error.
@@ -355,7 +355,7 @@ namespace PluginForSMTP
                 // DialogMode.JOB_OPTION.
                 frmSetting.ShowDialogMode = (int)(DialogMode)Enum.Parse(typeof(DialogMode), DialogMode.JOB_OPTION.ToString());
                 frmSetting.JobId = JobId;
-                frmSetting.EnalbeStlCertification = EnalbeStlCertification;
+                frmSetting.EnableSslCertification = EnableSslCertification;
                 frmSetting.MaxMailAddressHistory = MaxMailAddressHistory;
                 frmSetting.MaxSubjectHistory = MaxSubjectHistory;
                 frmSetting.TraceLog = TraceLog;
@@ -509,7 +509,7 @@ namespace PluginForSMTP
                     }
                 }
 
-                oMSendMail.EnableSslCertification = EnalbeStlCertification;
+                oMSendMail.EnableSslCertification = EnableSslCertification;
 
                 oMSendMail.SendMail();
             }

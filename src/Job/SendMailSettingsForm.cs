@@ -40,7 +40,7 @@ namespace PluginForSMTP.Job
         public CeiInfoLog TraceLog { get; set; } = null;   
 
         public Guid JobId { get; set; } = Guid.Empty;
-        public bool EnalbeStlCertification { get; set; } = true;
+        public bool EnableSslCertification { get; set; } = true;
 
         /// <summary>
         /// Caps for the history lists. When a new entry pushes a list past its cap, the oldest
@@ -1114,7 +1114,7 @@ namespace PluginForSMTP.Job
                 }
 
                 // communication-control
-                wSendMail.EnableSslCertification = EnalbeStlCertification;
+                wSendMail.EnableSslCertification = EnableSslCertification;
 
                 // sending at this time
                 wSendMail.SendMail();

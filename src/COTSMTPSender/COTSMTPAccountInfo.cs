@@ -4,7 +4,7 @@ namespace PluginForSMTP.COTSMTPSender
 {
     public class COTSMTPAccountInfo
     {
-        public String SMPThost { get; set; } = "";
+        public String SMTPHost { get; set; } = "";
 
         public Int32 SMTPPort { get; set; } = 587;
 

@@ -122,22 +122,22 @@ namespace PluginForSMTP.COTSMTPSender
 
 						if (AccountInfo.SSLConnectionType == (Int32)MailProtocol.Auto)
 						{
-							smtp.Connect(AccountInfo.SMPThost, AccountInfo.SMTPPort, MailKit.Security.SecureSocketOptions.Auto);
+							smtp.Connect(AccountInfo.SMTPHost, AccountInfo.SMTPPort, MailKit.Security.SecureSocketOptions.Auto);
 							smtp.Authenticate(account.Address, AccountInfo.SMTPPassword);
 						}
 						else if (AccountInfo.SSLConnectionType == (Int32)MailProtocol.SMTPS)
 						{
-							smtp.Connect(AccountInfo.SMPThost, AccountInfo.SMTPPort, MailKit.Security.SecureSocketOptions.SslOnConnect);
+							smtp.Connect(AccountInfo.SMTPHost, AccountInfo.SMTPPort, MailKit.Security.SecureSocketOptions.SslOnConnect);
 							smtp.Authenticate(account.Address, AccountInfo.SMTPPassword);
 						}
 						else if (AccountInfo.SSLConnectionType == (Int32)MailProtocol.STARTTLS)
 						{
-							smtp.Connect(AccountInfo.SMPThost, AccountInfo.SMTPPort, MailKit.Security.SecureSocketOptions.StartTls);
+							smtp.Connect(AccountInfo.SMTPHost, AccountInfo.SMTPPort, MailKit.Security.SecureSocketOptions.StartTls);
 							smtp.Authenticate(account.Address, AccountInfo.SMTPPassword);
 						}
 						else if (AccountInfo.SSLConnectionType == (Int32)MailProtocol.None)
 						{
-							smtp.Connect(AccountInfo.SMPThost, AccountInfo.SMTPPort, MailKit.Security.SecureSocketOptions.None);
+							smtp.Connect(AccountInfo.SMTPHost, AccountInfo.SMTPPort, MailKit.Security.SecureSocketOptions.None);
 						}
 
 						smtp.Send(message);

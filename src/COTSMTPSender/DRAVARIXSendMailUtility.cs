@@ -126,7 +126,7 @@ namespace PluginForSMTP.COTSMTPSender
 			Newtonsoft.Json.Linq.JValue item = (Newtonsoft.Json.Linq.JValue)jObj["server"];
             if ((item != null) && (item.Value != null))
             {
-                settingObj.SMPThost = item.Value.ToString();
+                settingObj.SMTPHost = item.Value.ToString();
             }
 
             item = (Newtonsoft.Json.Linq.JValue)jObj["port"];

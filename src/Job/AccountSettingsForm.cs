@@ -32,7 +32,7 @@ namespace PluginForSMTP.Job
         {
             try
             {
-                textBox_Server.Text = SMTPServerInfo.SMPThost;
+                textBox_Server.Text = SMTPServerInfo.SMTPHost;
                 textBox_From.Text = SMTPServerInfo.SMTPAccount;
                 textBox_FromPW.Text = SMTPServerInfo.SMTPPassword;
                 textBox_port.Text = SMTPServerInfo.SMTPPort.ToString();
@@ -104,7 +104,7 @@ namespace PluginForSMTP.Job
                 // The port text is known to be non-empty. A value too large for int throws here,
                 // before anything is stored, and the catch below keeps the dialog open.
                 int port = int.Parse( textBox_port.Text );
-                SMTPServerInfo.SMPThost = textBox_Server.Text;
+                SMTPServerInfo.SMTPHost = textBox_Server.Text;
                 SMTPServerInfo.SMTPAccount = textBox_From.Text;
                 SMTPServerInfo.SMTPPassword = textBox_FromPW.Text;
                 SMTPServerInfo.SMTPPort = port;

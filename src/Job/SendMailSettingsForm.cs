@@ -402,7 +402,7 @@ namespace PluginForSMTP.Job
                 jValue_WK = (JValue)jobObject["server"];
                 if ((jValue_WK != null) && (jValue_WK.Value != null))
                 {
-                    this.AccountInfoObj.SMTPServerInfo.SMPThost = jValue_WK.Value.ToString();
+                    this.AccountInfoObj.SMTPServerInfo.SMTPHost = jValue_WK.Value.ToString();
                 }
 
                 // read port
@@ -596,7 +596,7 @@ namespace PluginForSMTP.Job
         /// </summary>
         private void CheckSettingValue()
         {
-            if(this.AccountInfoObj.SMTPServerInfo.SMPThost.Length == 0){
+            if(this.AccountInfoObj.SMTPServerInfo.SMTPHost.Length == 0){
                 throw new Exception(Resources.MSG_E_ServerName);
             }
             if(this.AccountInfoObj.SMTPServerInfo.SMTPPort == 0) {
@@ -653,7 +653,7 @@ namespace PluginForSMTP.Job
                 jobObject["lastmodefied_datetime"] = now.ToString("yyyy-MM-ddTHH:mm:sszzzz");
                
                 // smtp-server information
-                jobObject["server"] = AccountInfoObj.SMTPServerInfo.SMPThost;
+                jobObject["server"] = AccountInfoObj.SMTPServerInfo.SMTPHost;
                 jobObject["port"] = AccountInfoObj.SMTPServerInfo.SMTPPort;
                 jobObject["connection_method"] = AccountInfoObj.SMTPServerInfo.SSLConnectionType;
                 jobObject["user"] = AccountInfoObj.SMTPServerInfo.SMTPAccount;

@@ -863,7 +863,7 @@ namespace PluginForSMTP.Job
                     contextMenuStrip_To.Items.Add(toolStripDelMenuItem);
                     // The delete entry goes to the subject handler, so Tag 2 there clears the
                     // subject history, not the address history.
-                    toolStripDelMenuItem.Click += new System.EventHandler(this.toolStripMenuItem2_Click);
+                    toolStripDelMenuItem.Click += new System.EventHandler(this.Subject_Item_Click);
                     toolStripDelMenuItem.Text = Resources.Item_Menu_Delete_H;
                     toolStripDelMenuItem.Tag = 2;
                 }
@@ -878,7 +878,7 @@ namespace PluginForSMTP.Job
             }
 		}
 
-		private void toolStripMenuItem2_Click(object sender, EventArgs e)
+		private void Subject_Item_Click(object sender, EventArgs e)
         {
             try
             {
@@ -904,7 +904,7 @@ namespace PluginForSMTP.Job
             }
             catch (Exception exp)
             {
-                WriteLog(string.Format("SendMailSettingsForm toolStripMenuItem2_Click Error = 0x{0}, Msg = {1}, Trace = {2}",
+                WriteLog(string.Format("SendMailSettingsForm Subject_Item_Click Error = 0x{0}, Msg = {1}, Trace = {2}",
                     exp.HResult.ToString("X8"), exp.Message, exp.StackTrace), CEIINFO_LOGTYPE.CEIINFOLOG_ERROR);
                 throw;
             }
@@ -914,7 +914,7 @@ namespace PluginForSMTP.Job
         {
             ToolStripMenuItem w_tItem = new ToolStripMenuItem();
             contextMenuStrip_To.Items.Add(w_tItem);
-            w_tItem.Click += new System.EventHandler(this.toolStripMenuItem2_Click);
+            w_tItem.Click += new System.EventHandler(this.Subject_Item_Click);
             w_tItem.Text = Val;
             w_tItem.Tag = DestId;
         }

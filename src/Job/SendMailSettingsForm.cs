@@ -53,14 +53,14 @@ namespace PluginForSMTP.Job
         /// Kept for the form's lifetime, so edits made in the account dialog survive reopening it.
         /// Its values are what UpdateJobData saves.
         /// </summary>
-        private AccountSettingsForm AccountInfoObj;         
+        private AccountSettingsForm AccountSettingsDialog;         
 
         public SendMailSettingsForm()
         {
             InitializeComponent();
 
             // Create dialog for setting account and option
-            AccountInfoObj = new AccountSettingsForm();
+            AccountSettingsDialog = new AccountSettingsForm();
 
             m_MailAddressList = new List<string>();
             m_SubjectList = new List<string>();
@@ -83,7 +83,7 @@ namespace PluginForSMTP.Job
             }
             if (disposing)
             {
-                AccountInfoObj.Dispose();
+                AccountSettingsDialog.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -402,7 +402,7 @@ namespace PluginForSMTP.Job
                 jValue_WK = (JValue)jobObject["server"];
                 if ((jValue_WK != null) && (jValue_WK.Value != null))
                 {
-                    this.AccountInfoObj.SMTPServerInfo.SMTPHost = jValue_WK.Value.ToString();
+                    this.AccountSettingsDialog.SMTPServerInfo.SMTPHost = jValue_WK.Value.ToString();
                 }
 
                 // read port
@@ -410,25 +410,25 @@ namespace PluginForSMTP.Job
                 // Only a missing token is skipped here. A JSON null reaches Convert.ToInt32 and
                 // becomes 0, which CheckSettingValue rejects as a port.
                 if(jValue_WK != null){
-				    AccountInfoObj.SMTPServerInfo.SMTPPort = Convert.ToInt32(jValue_WK.Value);
+				    AccountSettingsDialog.SMTPServerInfo.SMTPPort = Convert.ToInt32(jValue_WK.Value);
                 }
 
                 // connecttion method
                 jValue_WK = (JValue)jobObject["connection_method"];
                 if (jValue_WK != null){
-                    AccountInfoObj.SMTPServerInfo.SSLConnectionType = Convert.ToInt32(jValue_WK.Value);
+                    AccountSettingsDialog.SMTPServerInfo.SSLConnectionType = Convert.ToInt32(jValue_WK.Value);
                 }
                 
                 // account
                 jValue_WK = (JValue)jobObject["user"];
                 if ((jValue_WK != null) && (jValue_WK.Value != null))
                 {
-                    this.AccountInfoObj.SMTPServerInfo.SMTPAccount = jValue_WK.Value.ToString();
+                    this.AccountSettingsDialog.SMTPServerInfo.SMTPAccount = jValue_WK.Value.ToString();
 
                     // "from" is read before "user", so a stored sender wins. The account name is
                     // used only when no sender was loaded.
                     if(this.textBox_From.Text.Length == 0){
-                        this.textBox_From.Text = this.AccountInfoObj.SMTPServerInfo.SMTPAccount;
+                        this.textBox_From.Text = this.AccountSettingsDialog.SMTPServerInfo.SMTPAccount;
                     }
                 }
 
@@ -438,7 +438,7 @@ namespace PluginForSMTP.Job
                     // The password is stored encrypted. It must be decrypted with the same key
                     // that UpdateJobData encrypts with, or saved jobs cannot be read back.
                     string password = DRAVARIXCrypt.DecryptString(jValue_WK.Value.ToString(), CryptoKeyMain);
-                    this.AccountInfoObj.SMTPServerInfo.SMTPPassword = password;
+                    this.AccountSettingsDialog.SMTPServerInfo.SMTPPassword = password;
                 }
 
                 // read check message before sending
@@ -447,35 +447,35 @@ namespace PluginForSMTP.Job
                 {
                     // The direct bool cast needs a JSON boolean. Any other type throws, and the
                     // outer catch then skips the rest of the load.
-                    this.AccountInfoObj.MailOption.CheckMessageBeforeSending = (bool)jValue_WK.Value;
+                    this.AccountSettingsDialog.MailOption.CheckMessageBeforeSending = (bool)jValue_WK.Value;
                 }
 
                 // read check files size before sending
                 jValue_WK = (JValue)jobObject["confirm_files_size"];
                 if ((jValue_WK != null) && (jValue_WK.Value != null))
                 {
-                    AccountInfoObj.MailOption.CheckTotalFileSize = (bool)jValue_WK.Value;
+                    AccountSettingsDialog.MailOption.CheckTotalFileSize = (bool)jValue_WK.Value;
                 }
 
                 // read save sent-mail after sending
                 jValue_WK = (JValue)jobObject["record_sent_mail"];
                 if ((jValue_WK != null) && (jValue_WK.Value != null))
                 {
-                    AccountInfoObj.MailOption.SaveSentMessage = (bool)jValue_WK.Value;
+                    AccountSettingsDialog.MailOption.SaveSentMessage = (bool)jValue_WK.Value;
                 }
 
                 // read attachement limit
                 jValue_WK = (JValue)jobObject["attachment_size_limit"];
                 if ((jValue_WK != null) && (jValue_WK.Value != null))
                 {
-                    AccountInfoObj.MailOption.LimitFileSize = Convert.ToInt32(jValue_WK.Value);
+                    AccountSettingsDialog.MailOption.LimitFileSize = Convert.ToInt32(jValue_WK.Value);
                 }
 
                 // read save path for sent-mail
                 jValue_WK = (JValue)jobObject["save_path_sent_mail"];
                 if ((jValue_WK != null) && (jValue_WK.Value != null))
                 {
-                    AccountInfoObj.MailOption.FolderForSavingMessage = jValue_WK.Value.ToString();
+                    AccountSettingsDialog.MailOption.FolderForSavingMessage = jValue_WK.Value.ToString();
                 }
                 
                 // History is read in its own try block. A missing or unreadable history file is
@@ -596,22 +596,22 @@ namespace PluginForSMTP.Job
         /// </summary>
         private void CheckSettingValue()
         {
-            if(this.AccountInfoObj.SMTPServerInfo.SMTPHost.Length == 0){
+            if(this.AccountSettingsDialog.SMTPServerInfo.SMTPHost.Length == 0){
                 throw new Exception(Resources.MSG_E_ServerName);
             }
-            if(this.AccountInfoObj.SMTPServerInfo.SMTPPort == 0) {
+            if(this.AccountSettingsDialog.SMTPServerInfo.SMTPPort == 0) {
                 throw new Exception(Resources.MSG_E_Port);
             }
-            if (this.AccountInfoObj.SMTPServerInfo.SMTPAccount.Length == 0) {
+            if (this.AccountSettingsDialog.SMTPServerInfo.SMTPAccount.Length == 0) {
                 throw new Exception(Resources.MSG_E_Account);
             }
-            if(this.AccountInfoObj.MailOption.SaveSentMessage == true) {
-                if (this.AccountInfoObj.MailOption.FolderForSavingMessage.Length == 0) {
+            if(this.AccountSettingsDialog.MailOption.SaveSentMessage == true) {
+                if (this.AccountSettingsDialog.MailOption.FolderForSavingMessage.Length == 0) {
                     throw new Exception(Resources.MSG_E_SaveDir);
                 }
                 // The folder must exist at save or send time. SendMail relies on this and passes
                 // the path on without checking it again.
-                if (Directory.Exists(AccountInfoObj.MailOption.FolderForSavingMessage) == false)
+                if (Directory.Exists(AccountSettingsDialog.MailOption.FolderForSavingMessage) == false)
                 {
                     throw new Exception(Resources.MSG_E_NotFoundSaveDir);
                 }
@@ -619,7 +619,7 @@ namespace PluginForSMTP.Job
             // This runs before the To and subject checks, so the sender is filled in even when
             // validation fails later.
             if (this.textBox_From.Text.Length == 0) {
-                this.textBox_From.Text = this.AccountInfoObj.SMTPServerInfo.SMTPAccount;
+                this.textBox_From.Text = this.AccountSettingsDialog.SMTPServerInfo.SMTPAccount;
             }
             if (this.textBox_To.Text.Length == 0) {
                 throw new Exception(Resources.MSG_E_To);
@@ -653,20 +653,20 @@ namespace PluginForSMTP.Job
                 jobObject["lastmodefied_datetime"] = now.ToString("yyyy-MM-ddTHH:mm:sszzzz");
                
                 // smtp-server information
-                jobObject["server"] = AccountInfoObj.SMTPServerInfo.SMTPHost;
-                jobObject["port"] = AccountInfoObj.SMTPServerInfo.SMTPPort;
-                jobObject["connection_method"] = AccountInfoObj.SMTPServerInfo.SSLConnectionType;
-                jobObject["user"] = AccountInfoObj.SMTPServerInfo.SMTPAccount;
+                jobObject["server"] = AccountSettingsDialog.SMTPServerInfo.SMTPHost;
+                jobObject["port"] = AccountSettingsDialog.SMTPServerInfo.SMTPPort;
+                jobObject["connection_method"] = AccountSettingsDialog.SMTPServerInfo.SSLConnectionType;
+                jobObject["user"] = AccountSettingsDialog.SMTPServerInfo.SMTPAccount;
                 // Only the encrypted form of the password is written to the job.
-                string wkPassword = DRAVARIXCrypt.EncryptString(AccountInfoObj.SMTPServerInfo.SMTPPassword, CryptoKeyMain);
+                string wkPassword = DRAVARIXCrypt.EncryptString(AccountSettingsDialog.SMTPServerInfo.SMTPPassword, CryptoKeyMain);
                 jobObject["from_pw"] = wkPassword;
 
                 // mail option
-                jobObject["confirm_msg_before_sending"] = AccountInfoObj.MailOption.CheckMessageBeforeSending;
-                jobObject["confirm_files_size"] = AccountInfoObj.MailOption.CheckTotalFileSize;
-                jobObject["record_sent_mail"] = AccountInfoObj.MailOption.SaveSentMessage;
-                jobObject["attachment_size_limit"] = AccountInfoObj.MailOption.LimitFileSize;
-                jobObject["save_path_sent_mail"] = AccountInfoObj.MailOption.FolderForSavingMessage;
+                jobObject["confirm_msg_before_sending"] = AccountSettingsDialog.MailOption.CheckMessageBeforeSending;
+                jobObject["confirm_files_size"] = AccountSettingsDialog.MailOption.CheckTotalFileSize;
+                jobObject["record_sent_mail"] = AccountSettingsDialog.MailOption.SaveSentMessage;
+                jobObject["attachment_size_limit"] = AccountSettingsDialog.MailOption.LimitFileSize;
+                jobObject["save_path_sent_mail"] = AccountSettingsDialog.MailOption.FolderForSavingMessage;
 
                 // message information
                 jobObject["from"] = this.textBox_From.Text;
@@ -699,10 +699,10 @@ namespace PluginForSMTP.Job
             try
             {
                 // display dilaog for setting account
-                if(AccountInfoObj.ShowDialog() == DialogResult.OK)
+                if(AccountSettingsDialog.ShowDialog() == DialogResult.OK)
                 {
                     // set account to mail-address-from
-                    this.textBox_From.Text = this.AccountInfoObj.SMTPServerInfo.SMTPAccount;
+                    this.textBox_From.Text = this.AccountSettingsDialog.SMTPServerInfo.SMTPAccount;
                 }
             }
             catch (Exception exp)
@@ -1063,7 +1063,7 @@ namespace PluginForSMTP.Job
             try
             {
                 DRAVARIXSendMail wSendMail = new DRAVARIXSendMail();
-                wSendMail.AccountInfo = this.AccountInfoObj.SMTPServerInfo;
+                wSendMail.AccountInfo = this.AccountSettingsDialog.SMTPServerInfo;
 
                 // make mail address(from)
                 wSendMail.FromMailAddress = DRAVARIXSendMailUtility.CreateAddressObjwithCheck(this.textBox_From.Text);
@@ -1106,11 +1106,11 @@ namespace PluginForSMTP.Job
                 wSendMail.MsgPriority = (MessagePriority)wPriorityItem.ID;
                 
                 // sent-mail
-                wSendMail.ExportSentMessage = AccountInfoObj.MailOption.SaveSentMessage;
+                wSendMail.ExportSentMessage = AccountSettingsDialog.MailOption.SaveSentMessage;
                 // The save path is passed only when saving is on. CheckSettingValue has already
                 // confirmed that the folder exists.
-                if (this.AccountInfoObj.MailOption.SaveSentMessage){
-                    wSendMail.SentMail_SavePath = AccountInfoObj.MailOption.FolderForSavingMessage;
+                if (this.AccountSettingsDialog.MailOption.SaveSentMessage){
+                    wSendMail.SentMail_SavePath = AccountSettingsDialog.MailOption.FolderForSavingMessage;
                 }
 
                 // communication-control

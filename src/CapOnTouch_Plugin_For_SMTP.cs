@@ -309,7 +309,7 @@ namespace PluginForSMTP
                         // Declining the size warning aborts the whole job with the same HRESULT as
                         // cancelling the settings dialog, so callers see both as one kind of stop.
                         // The throw also skips the temporary-file cleanup in Execute.
-                        throw new Win32Exception(Win32ErrorException.GetHRForWin32Error(0x4c7));
+                        throw new Win32Exception(Win32ErrorException.GetHRForWin32Error((int)Win32ErrorCode.ERROR_CANCELLED));
                     }
                 }
             }
@@ -351,9 +351,7 @@ namespace PluginForSMTP
         {
             using (SendMailSettingsForm frmSetting = new SendMailSettingsForm())
             {
-                // Parsing the name of the enum value gives back the same value,
-                // DialogMode.JOB_OPTION.
-                frmSetting.ShowDialogMode = (int)(DialogMode)Enum.Parse(typeof(DialogMode), DialogMode.JOB_OPTION.ToString());
+                frmSetting.ShowDialogMode = (int)DialogMode.JOB_OPTION;
                 frmSetting.JobId = JobId;
                 frmSetting.EnableSslCertification = EnableSslCertification;
                 frmSetting.MaxMailAddressHistory = MaxMailAddressHistory;
@@ -369,7 +367,7 @@ namespace PluginForSMTP
                     // Cancelling the dialog throws instead of returning, so the retry loop in
                     // Execute ends and the error reaches the outer catch. The job file is then not
                     // re-read, and the temporary files are left in place.
-                    throw new Win32Exception(Win32ErrorException.GetHRForWin32Error(0x4c7));
+                    throw new Win32Exception(Win32ErrorException.GetHRForWin32Error((int)Win32ErrorCode.ERROR_CANCELLED));
                 }
             }
 

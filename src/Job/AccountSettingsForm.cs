@@ -17,10 +17,10 @@ namespace PluginForSMTP.Job
 
             // The IDs 0 to 3 are what is stored in SSLConnectionType. Index 0 is the default
             // choice.
-            comboBox_Protocol.Items.Add( new ProtcolCombBoxItem( 0, Properties.Resources.Item_Protocol_Auto ) );
-            comboBox_Protocol.Items.Add( new ProtcolCombBoxItem( 1, Properties.Resources.Item_Protocol_SMTPS ) );
-            comboBox_Protocol.Items.Add( new ProtcolCombBoxItem( 2, Properties.Resources.Item_Protocol_STARTTLS ) );
-            comboBox_Protocol.Items.Add( new ProtcolCombBoxItem( 3, Properties.Resources.Item_Protocol_None ) );
+            comboBox_Protocol.Items.Add( new ProtcolCombBoxItem( (int)MailProtocol.Auto, Properties.Resources.Item_Protocol_Auto ) );
+            comboBox_Protocol.Items.Add( new ProtcolCombBoxItem( (int)MailProtocol.SMTPS, Properties.Resources.Item_Protocol_SMTPS ) );
+            comboBox_Protocol.Items.Add( new ProtcolCombBoxItem( (int)MailProtocol.STARTTLS, Properties.Resources.Item_Protocol_STARTTLS ) );
+            comboBox_Protocol.Items.Add( new ProtcolCombBoxItem( (int)MailProtocol.None, Properties.Resources.Item_Protocol_None ) );
             comboBox_Protocol.SelectedIndex = 0;
         }
 
@@ -208,7 +208,7 @@ namespace PluginForSMTP.Job
         {
             try
             {
-                DRAVARIXHelp.ShowHelp( 1 );
+                DRAVARIXHelp.ShowHelp( (long)HELP_PAGE_ID.H_ACCOUNT );
             }
             catch ( Exception ex )
             {

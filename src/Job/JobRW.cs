@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using MimeKit;
 using Newtonsoft.Json.Linq;
+using PluginForSMTP.COTSMTPSender;
 
 namespace PluginForSMTP.Job
 {
@@ -36,8 +38,8 @@ namespace PluginForSMTP.Job
         }
         /// <summary>
         /// Writes a job with every key at its default, e.g. port 587, attachment_size_limit 5,
-        /// priority 1. An existing file for the same id is overwritten. Key names are what other
-        /// readers expect, so keep their spelling.
+        /// priority Normal. An existing file for the same id is overwritten. Key names are what
+        /// other readers expect, so keep their spelling.
         /// </summary>
         public static void CreateNewJobFile(string JobId)
         {
@@ -48,7 +50,7 @@ namespace PluginForSMTP.Job
             jobObj.Add("lastmodefied_datetime", new JValue(ntNow.ToString("yyyy-MM-ddTHH:mm:sszzzz")));
             jobObj.Add("server", new JValue(""));
             jobObj.Add("port", new JValue(587));
-            jobObj.Add("connection_method", new JValue(0));
+            jobObj.Add("connection_method", new JValue((int)MailProtocol.Auto));
             jobObj.Add("user", new JValue(""));
             jobObj.Add("from_pw", JValue.CreateNull());
             jobObj.Add("confirm_msg_before_sending", new JValue(false));
@@ -61,7 +63,7 @@ namespace PluginForSMTP.Job
             jobObj.Add("cc", new JValue(""));
             jobObj.Add("subject", new JValue(""));
             jobObj.Add("message", new JValue(""));
-            jobObj.Add("priority", new JValue(1));
+            jobObj.Add("priority", new JValue((int)MessagePriority.Normal));
             File.WriteAllText(System.IO.Path.Combine(GetSavedFolderPath(), JobId + ".json"), jobObj.ToString());
         }
 

@@ -528,7 +528,7 @@ namespace PluginForSMTP.Job
                 // The button height is stretched to end at the bottom of the last visible control:
                 // the file list in mode 1, the subject box otherwise. The splitter is then placed
                 // 10 pixels below that control.
-                if(ShowDialogMode == 1)
+                if(ShowDialogMode == (int)DialogMode.JOB_OPTION)
                 {
                     this.Send_button.Text = Resources.Form_Send;
                     this.Send_button.Height = this.listView_Files.Location.Y + this.listView_Files.Height - this.Send_button.Location.Y;
@@ -1031,7 +1031,7 @@ namespace PluginForSMTP.Job
             {
                 // Mode 1 saves and closes without sending. Other modes send a test mail without
                 // saving.
-                if(ShowDialogMode == 1)
+                if(ShowDialogMode == (int)DialogMode.JOB_OPTION)
                 {
                     // update job if trigger-mode
                     UpdateJobData();
@@ -1190,14 +1190,14 @@ namespace PluginForSMTP.Job
         {
             try
             {
-                if(ShowDialogMode == 1)
+                if(ShowDialogMode == (int)DialogMode.JOB_OPTION)
                 {
                     // Help topic 3 covers the trigger mode and topic 2 covers the settings mode.
-                    DRAVARIXHelp.ShowHelp(3);
+                    DRAVARIXHelp.ShowHelp((long)HELP_PAGE_ID.H_MAIL_CONFIRM);
                 }
                 else
                 {
-                    DRAVARIXHelp.ShowHelp(2);
+                    DRAVARIXHelp.ShowHelp((long)HELP_PAGE_ID.H_MAIL_EDIT);
                 }
             }
             catch(Exception exp)

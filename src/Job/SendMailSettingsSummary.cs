@@ -3,7 +3,6 @@ using Newtonsoft.Json.Linq;
 using PluginForSMTP.COTSMTPSender;
 using PluginForSMTP.Properties;
 using System;
-using System.Linq;
 using System.Windows.Forms;
 
 namespace PluginForSMTP.Job
@@ -18,7 +17,7 @@ namespace PluginForSMTP.Job
             {
                 if (id == Guid.Empty) { throw new InvalidOperationException(); }
 
-                dynamic mapper = JobRW.ReadJob($"{id:B}");
+                JObject mapper = JobRW.ReadJob($"{id:B}");
 
                 Newtonsoft.Json.Linq.JValue item = (Newtonsoft.Json.Linq.JValue)mapper["to"];
 
@@ -26,7 +25,7 @@ namespace PluginForSMTP.Job
                 {
 	                string[] toAddresses = item.Value.ToString().Split(',');
 
-	                for(int idx = 0; idx < toAddresses.Count(); idx++)
+	                for(int idx = 0; idx < toAddresses.Length; idx++)
 	                {
 		                if (!string.IsNullOrEmpty(toAddresses[idx]))
 		                {

@@ -186,8 +186,6 @@ namespace PluginForSMTP.COTSMTPSender
 				return true;
 			}
 
-			String requestUri = (String)sender;
-
 			// Note: It is possible that an error contains more than one problem so don't
 			// use if/else if/else semantics here.
 			if ((sslPolicyErrors & SslPolicyErrors.RemoteCertificateNotAvailable) != 0)
@@ -198,10 +196,6 @@ namespace PluginForSMTP.COTSMTPSender
 
 			if ((sslPolicyErrors & SslPolicyErrors.RemoteCertificateNameMismatch) != 0)
 			{
-				// check the subject...
-				X509Certificate2 cert = certificate as X509Certificate2;
-				string cn = cert?.GetNameInfo(X509NameType.SimpleName, false) ?? certificate.Subject;
-
 				return false;
 			}
 

@@ -313,8 +313,6 @@ namespace PluginForSMTP
                     }
                 }
             }
-
-            return;
         }
         /// <summary>
         /// transmission 

@@ -150,9 +150,7 @@ namespace PluginForSMTP.COTSMTPSender
             item = (Newtonsoft.Json.Linq.JValue)jObj["from_pw"];
             if ((item != null) && (item.Value != null))
             {
-                String passwordStr = DRAVARIXCrypt.DecryptString(item.Value.ToString(), SendMailSettingsForm.CryptoKeyMain);
-
-                settingObj.SMTPPassword = passwordStr;
+                settingObj.SMTPPassword = DRAVARIXCrypt.DecryptString(item.Value.ToString(), SendMailSettingsForm.CryptoKeyMain);
             }
 
             return settingObj;
@@ -197,10 +195,9 @@ namespace PluginForSMTP.COTSMTPSender
 
         public static String ReplaceReservedWord(String Text)
         {
-            String result = Text;
             DateTime dtNow = DateTime.Now;
 
-            return result.Replace(Resources.Item_Menu_YYYY, dtNow.Year.ToString("D4"))
+            return Text.Replace(Resources.Item_Menu_YYYY, dtNow.Year.ToString("D4"))
                 .Replace(Resources.Item_Menu_MM, dtNow.Month.ToString("D2"))
                 .Replace(Resources.Item_Menu_DD, dtNow.Day.ToString("D2"))
                 .Replace(Resources.Item_Menu_hh, dtNow.Hour.ToString("D2"))

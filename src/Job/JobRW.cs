@@ -25,8 +25,7 @@ namespace PluginForSMTP.Job
                 throw new System.IO.FileNotFoundException();
             }
             
-            string rw_str = File.ReadAllText(rw_path);
-            return JObject.Parse(rw_str);
+            return JObject.Parse(File.ReadAllText(rw_path));
             
         }
         /// <summary>
@@ -45,9 +44,8 @@ namespace PluginForSMTP.Job
         {
             JObject jobObj = new JObject();
             jobObj.Add("id", new JValue(JobId));
-            DateTime ntNow = DateTime.Now;
             // Local time with its UTC offset, e.g. "2024-05-01T09:30:00+09:00".
-            jobObj.Add("lastmodefied_datetime", new JValue(ntNow.ToString("yyyy-MM-ddTHH:mm:sszzzz")));
+            jobObj.Add("lastmodefied_datetime", new JValue(DateTime.Now.ToString("yyyy-MM-ddTHH:mm:sszzzz")));
             jobObj.Add("server", new JValue(""));
             jobObj.Add("port", new JValue(587));
             jobObj.Add("connection_method", new JValue((int)MailProtocol.Auto));

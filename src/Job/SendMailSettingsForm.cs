@@ -437,8 +437,7 @@ namespace PluginForSMTP.Job
                 if((jValue_WK != null) && (jValue_WK.Value != null)){
                     // The password is stored encrypted. It must be decrypted with the same key
                     // that UpdateJobData encrypts with, or saved jobs cannot be read back.
-                    string password = DRAVARIXCrypt.DecryptString(jValue_WK.Value.ToString(), CryptoKeyMain);
-                    this.AccountSettingsDialog.SMTPServerInfo.SMTPPassword = password;
+                    this.AccountSettingsDialog.SMTPServerInfo.SMTPPassword = DRAVARIXCrypt.DecryptString(jValue_WK.Value.ToString(), CryptoKeyMain);
                 }
 
                 // read check message before sending
@@ -648,9 +647,8 @@ namespace PluginForSMTP.Job
                 JObject jobObject = JobRW.ReadJob(JobId.ToString("B"));                
                 
                 // update & record processing date-time
-                DateTime now = DateTime.Now;
                 // Local time with its UTC offset.
-                jobObject["lastmodefied_datetime"] = now.ToString("yyyy-MM-ddTHH:mm:sszzzz");
+                jobObject["lastmodefied_datetime"] = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:sszzzz");
                
                 // smtp-server information
                 jobObject["server"] = AccountSettingsDialog.SMTPServerInfo.SMTPHost;
@@ -658,8 +656,7 @@ namespace PluginForSMTP.Job
                 jobObject["connection_method"] = AccountSettingsDialog.SMTPServerInfo.SSLConnectionType;
                 jobObject["user"] = AccountSettingsDialog.SMTPServerInfo.SMTPAccount;
                 // Only the encrypted form of the password is written to the job.
-                string wkPassword = DRAVARIXCrypt.EncryptString(AccountSettingsDialog.SMTPServerInfo.SMTPPassword, CryptoKeyMain);
-                jobObject["from_pw"] = wkPassword;
+                jobObject["from_pw"] = DRAVARIXCrypt.EncryptString(AccountSettingsDialog.SMTPServerInfo.SMTPPassword, CryptoKeyMain);
 
                 // mail option
                 jobObject["confirm_msg_before_sending"] = AccountSettingsDialog.MailOption.CheckMessageBeforeSending;
@@ -676,8 +673,7 @@ namespace PluginForSMTP.Job
                 jobObject["message"] = this.textBox_Message.Text;
                 // SelectedItem cannot be cleared by the user: the constructor selects an item and
                 // DropDownList style does not allow free text.
-                MailPriorityCombBoxItem w_item = (MailPriorityCombBoxItem)this.comboBox_Priority.SelectedItem;
-                jobObject["priority"] = w_item.ID; 
+                jobObject["priority"] = ((MailPriorityCombBoxItem)this.comboBox_Priority.SelectedItem).ID;
 
                 // update job-file
                 JobRW.UpdateJob(JobId.ToString("B"),jobObject);
@@ -750,8 +746,7 @@ namespace PluginForSMTP.Job
 
 
             // processing delete-function
-            ToolStripSeparator toolStripSeparator01 = new ToolStripSeparator();
-            contextMenuStrip_To.Items.Add(toolStripSeparator01);
+            contextMenuStrip_To.Items.Add(new ToolStripSeparator());
 
             ToolStripMenuItem toolStripMenuItem01 = new ToolStripMenuItem();
             contextMenuStrip_To.Items.Add(toolStripMenuItem01);
@@ -761,8 +756,7 @@ namespace PluginForSMTP.Job
             toolStripMenuItem01.Tag = 2;
 
             // display shortcut list
-            Point pos = Cursor.Position;
-            this.contextMenuStrip_To.Show(pos);
+            this.contextMenuStrip_To.Show(Cursor.Position);
         }
 
         
@@ -809,8 +803,7 @@ namespace PluginForSMTP.Job
                     }
                     else
                     {
-                        char[] trimChars = new char[] { ',', ' ' };
-                        string w_str = this.textBox_CC.Text.TrimEnd(trimChars);
+                        string w_str = this.textBox_CC.Text.TrimEnd(new char[] { ',', ' ' });
                         w_str += ", ";
                         w_str += wAddress;
                         this.textBox_CC.Text = w_str;
@@ -848,8 +841,7 @@ namespace PluginForSMTP.Job
                 if (m_SubjectList.Count > 0)
                 {
                     // add history subject
-                    ToolStripSeparator toolStripHystorySeparator = new ToolStripSeparator();
-                    contextMenuStrip_To.Items.Add(toolStripHystorySeparator);
+                    contextMenuStrip_To.Items.Add(new ToolStripSeparator());
                     // Newest subject first, matching the address menu.
                     for (int i = this.m_SubjectList.Count - 1; i >= 0; i--)
                     {
@@ -857,8 +849,7 @@ namespace PluginForSMTP.Job
                     }
 
                     // add deleting option
-                    ToolStripSeparator toolStripDelSeparator = new ToolStripSeparator();
-                    contextMenuStrip_To.Items.Add(toolStripDelSeparator);
+                    contextMenuStrip_To.Items.Add(new ToolStripSeparator());
                     ToolStripMenuItem toolStripDelMenuItem = new ToolStripMenuItem();
                     contextMenuStrip_To.Items.Add(toolStripDelMenuItem);
                     // The delete entry goes to the subject handler, so Tag 2 there clears the
@@ -869,8 +860,7 @@ namespace PluginForSMTP.Job
                 }
 
                 // show shortcut-list
-                Point pos = Cursor.Position;
-                contextMenuStrip_To.Show(pos);
+                contextMenuStrip_To.Show(Cursor.Position);
             } catch(Exception exp){
                 WriteLog(string.Format("SendMailSettingsForm linkLabel_subject_Click Error = 0x{0}, Msg = {1}, Trace = {2}",
                     exp.HResult.ToString("X8"), exp.Message, exp.StackTrace), CEIINFO_LOGTYPE.CEIINFOLOG_ERROR);
@@ -1100,10 +1090,9 @@ namespace PluginForSMTP.Job
                 }
 
                 // priority
-                MailPriorityCombBoxItem wPriorityItem = (MailPriorityCombBoxItem)this.comboBox_Priority.SelectedItem;
                 // Casts back the int that was stored with the item, the same value saved as
                 // "priority".
-                wSendMail.MsgPriority = (MessagePriority)wPriorityItem.ID;
+                wSendMail.MsgPriority = (MessagePriority)((MailPriorityCombBoxItem)this.comboBox_Priority.SelectedItem).ID;
                 
                 // sent-mail
                 wSendMail.ExportSentMessage = AccountSettingsDialog.MailOption.SaveSentMessage;
@@ -1129,8 +1118,7 @@ namespace PluginForSMTP.Job
 
 		private string CreateSubject()
         {
-            string wResult = DRAVARIXSendMailUtility.ReplaceReservedWord(this.textBox_Subject.Text);
-            return wResult;
+            return DRAVARIXSendMailUtility.ReplaceReservedWord(this.textBox_Subject.Text);
         }        
 
 		/// <summary>

@@ -1180,7 +1180,7 @@ namespace PluginForSMTP.Job
             {
                 if(ShowDialogMode == (int)DialogMode.JOB_OPTION)
                 {
-                    // Help topic 3 covers the trigger mode and topic 2 covers the settings mode.
+                    // The confirm page covers the trigger mode and the mail edit page the settings mode.
                     DRAVARIXHelp.ShowHelp((long)HELP_PAGE_ID.H_MAIL_CONFIRM);
                 }
                 else
